@@ -60,6 +60,9 @@ namespace ZALROZA.Pages
 
 
             // Get resuts from SQLITE DB (First Result)
+            ordQty = cart.i_qty;
+            ordAmt = cart.i_damt;
+            disAmt = cart.i_deptdiscA;
             txtITEM.Text = cart.i_item;
             txtDESC.Text = cart.i_desc1;
             txtDEPT.Text = dpt;

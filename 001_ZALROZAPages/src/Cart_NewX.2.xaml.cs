@@ -9,7 +9,6 @@ using System.Linq.Expressions;
 
 
 using Xamarin.CommunityToolkit.Extensions;
-using Xamarin.CommunityToolkit.Helpers;
 using Xamarin.CommunityToolkit.UI.Views;
 
 using Xamarin.Essentials;
@@ -89,6 +88,7 @@ namespace ZALROZA.Pages
             decimal pri = decimal.Parse(((Button)sender).CommandParameter.ToString());
 
             E1.Text = pri.ToString("F2");
+            ((orddet)E1.BindingContext).od_pri = pri;
             // The amount uses the quantity shown in the label, so the label has to hold an
             // integer.
             var vQty = int.Parse(E2.Text);

@@ -3,18 +3,24 @@ using Xamarin.CommunityToolkit.UI.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using ZALROZA.ViewModels;
 using ZALROZA.Models;
-using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 
 namespace ZALROZA.Pages
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Cart_NewX : ContentPage
     {
         public Cart_NewX()
         {
             InitializeComponent();
+            ItemListView.ItemTemplate = new DataTemplate(new cg { root = this }.LoadDataTemplate);
+            CartListView.ItemTemplate = new DataTemplate(CreateCartItemCell);
+            detHistoryView.ItemTemplate = new DataTemplate(LoadDataTemplate);
+        }
+
+        /// <summary>The page whose handlers each item row that cg builds is wired to.</summary>
+        private sealed partial class cg
+        {
+            internal Cart_NewX root;
         }
 
         /// <summary>

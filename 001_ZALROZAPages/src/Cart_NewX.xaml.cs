@@ -10,7 +10,6 @@ using ZALROZA.Models;
 using SQLite;
 using JALVANIX.DATE;
 using ZALROZA.ProjectClass;
-using Plugin.Messaging;
 
 namespace ZALROZA.Pages
 {
@@ -52,9 +51,8 @@ namespace ZALROZA.Pages
         /// Show_Cart is async void. Its visibility changes after its first await can land after the
         /// lines below, which hide the list and disable buttons.
         /// </summary>
-        public Cart_NewX(DateTime invoiceDate)
+        public Cart_NewX(DateTime invoiceDate) : this()
         {
-            InitializeComponent();
 
             Cust_Info();
             Show_Cart();
@@ -240,7 +238,7 @@ namespace ZALROZA.Pages
                     CART cart = new CART();
 
                     // Only items that exist in the local item table are added
-                    var itemFromDb = (await LocalDb.db.Table<IT>().ToListAsync()).Where(x => x.IT_ID == orddets2[i].od_id).FirstOrDefault();
+                    var itemFromDb = (await LocalDb.db.Table<IT>().ToListAsync()).Where(x => x.I_ID == orddets2[i].od_id).FirstOrDefault();
 
                     if (itemFromDb != null)
                     {

@@ -3,8 +3,6 @@ using System.IO;
 using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Xamarin.CommunityToolkit.ObjectModel;
-using Xamarin.CommunityToolkit.Effects;
 
 using ZALROZA.ProjectClass;
 using ZALROZA.Models;

@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Xamarin.CommunityToolkit.Extensions;
-using Xamarin.CommunityToolkit.UI.Views.Options;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -71,10 +70,11 @@ namespace ZALROZA.Pages
         {
             Vibration.Vibrate(TimeSpan.FromSeconds(.1));
             // The button's CommandParameter carries the historical price. Choosing one copies it
-            // into the row's price label and recomputes the line total from the quantity label.
-            // Only the labels change; the bound orddet price is left as it was.
+            // into the row's price label and its orddet, and recomputes the line total from the
+            // quantity label.
             decimal numPrice = decimal.Parse(((Button)sender).CommandParameter.ToString());
             E1.Text = numPrice.ToString("F2");
+            ((orddet)E1.BindingContext).od_pri = numPrice;
             int numQty = int.Parse(E2.Text);
 
             L1.Text = (numPrice * numQty).ToString("C2");

@@ -1,12 +1,9 @@
 using System.Linq.Expressions;
 using System.Runtime.CompilerServices;
-using ZALROZA.Model;
-using Xamarin.CommunityToolkit.ObjectModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 namespace ZALROZA.Pages
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class QuickOrder : ContentPage
     {
         /// <summary>
@@ -17,6 +14,9 @@ namespace ZALROZA.Pages
         {
             // Builds the XAML layout; named elements stay null until this call returns.
             InitializeComponent();
+            ItemListView.ItemTemplate = new DataTemplate(CreateOrderLineCell);
+            CartListView.ItemTemplate = new DataTemplate(CreateItemCell);
+            detHistoryView.ItemTemplate = new DataTemplate(CreateInventoryCell);
         }
     }
 }

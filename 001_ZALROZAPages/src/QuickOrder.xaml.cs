@@ -50,9 +50,8 @@ namespace ZALROZA.Pages
 
         private DateTime selectedInvDate = DateTime.Today;     
 
-        public QuickOrder(DateTime invoiceDate)
+        public QuickOrder(DateTime invoiceDate) : this()
         {
-            InitializeComponent();
 
             Cust_Info();
 
@@ -106,7 +105,7 @@ namespace ZALROZA.Pages
 
             orcupr _orcuprMain = LocalDb.db.Table<orcupr>().Where(o => o.o_main.Equals(_CustID)).FirstOrDefaultAsync().Result;
 
-            CUST _custMain = LocalDb.db.Table<CUST>().Where(c => c.C_MAIN.Equals(_CustID)).FirstOrDefaultAsync().Result;
+            CUST _custMain = LocalDb.db.Table<CUST>().Where(c => c.C_ID.Equals(_CustID)).FirstOrDefaultAsync().Result;
 
             // Bills to the customer's main account from orcupr when one is linked, otherwise to
             // the main account recorded on CUST.
@@ -215,9 +214,9 @@ namespace ZALROZA.Pages
                 {
                     CART rs4 = new CART();
                     var allItems = await LocalDb.db.Table<IT>().ToListAsync();
-                    // A picked line reaches the cart only if its code matches an item's first UPC
-                    // code in the local IT table. Otherwise it is dropped.
-                    var _ditem = allItems.Where(item => item.I_UPCCODE1 == ordCart[i].od_id.Trim()).FirstOrDefault();
+                    // A picked line reaches the cart only if its code is an item id in the local
+                    // IT table. Otherwise it is dropped.
+                    var _ditem = allItems.Where(item => item.I_ID == ordCart[i].od_id.Trim()).FirstOrDefault();
 
                     if (_ditem != null)
                     {
