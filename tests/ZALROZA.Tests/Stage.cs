@@ -40,7 +40,7 @@ namespace ZALROZA.Tests
             Server.StartAsync().GetAwaiter().GetResult();
             Url = Server.Urls.First();
             var db = new JALVANIXDatabase().db;
-            foreach (var table in db.QueryScalarsAsync<string>("SELECT name FROM sqlite_master WHERE type = 'table'").Result)
+            foreach (var table in db.QueryScalarsAsync<string>("SELECT name FROM sqlite_master WHERE type = 'table' AND name NOT LIKE 'sqlite%'").Result)
                 db.ExecuteAsync("DROP TABLE " + table).Wait();
             foreach (var key in new[] { "ServerIpAddress", "UserID", "SalesCat", "CustID", "CustPriCode", "CustType" })
                 Preferences.Set(key, "XXXX");
