@@ -61,7 +61,8 @@ namespace ZALROZA.Phone
 
         public Page Page => shown;
 
-        bool WaitingForUser() => Alert != null || Prompt != null || Popup != null;
+        // A page that is not shown yet can't show its alert: the phone shows it first.
+        bool WaitingForUser() => Alert != null || Prompt != null || Popup != null || TopPage() != shown;
 
         /// <summary>Runs an action on the UI thread, then shows the page that is now on top.</summary>
         public void Do(Action action)
@@ -122,7 +123,9 @@ namespace ZALROZA.Phone
                     Tap(Find(Rest(1)));
                     break;
                 case "type" when words.Length >= 2:
-                    TypeText(words[1], Rest(2));
+                    // What follows the name and one space is typed as it is, spaces and all.
+                    int start = line.IndexOf(words[1], line.IndexOf(words[0]) + words[0].Length) + words[1].Length + 1;
+                    TypeText(words[1], start < line.Length ? line.Substring(start) : "");
                     break;
                 case "select" when words.Length == 3:
                     Select(words[1], int.Parse(words[2]));
@@ -341,7 +344,8 @@ namespace ZALROZA.Phone
             }
         }
 
-        static IEnumerable<Element> Descendants(Element element)
+        /// <summary>Every view inside, hidden or not.</summary>
+        public static IEnumerable<Element> Descendants(Element element)
         {
             foreach (var child in Children(element).Where(c => c != null))
             {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
@@ -7,6 +8,7 @@ using Microsoft.AspNetCore.Builder;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xunit;
+using ZALROZA.Models;
 using ZALROZA.Phone;
 using ZALROZA.ProjectClass;
 
@@ -67,6 +69,10 @@ namespace ZALROZA.Tests
         public string Text(string name) => ZALROZA.Phone.Phone.Text(Phone.Find(name));
 
         public string Row(string list, int row) => Phone.Row(list, row);
+
+        /// <summary>The customer's cart lines in the local database, in the order they were added.</summary>
+        public List<CART> Cart(string custID) =>
+            new JALVANIXDatabase().db.Table<CART>().Where(c => c.i_cust == custID).OrderBy(c => c.i_num).ToListAsync().Result;
 
         public string AlertText => Phone.Alert == null ? null : Phone.Alert.Title + ": " + Phone.Alert.Message;
 
