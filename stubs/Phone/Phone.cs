@@ -37,7 +37,9 @@ namespace ZALROZA.Phone
             CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = new CultureInfo("en-US");
             Device.PlatformServices = new PhoneServices();
             DependencyService.Register<ISystemResourcesProvider, SystemResources>();
+            // The app's data folder and its documents folder, which a phone always has.
             Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create);
+            Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments, Environment.SpecialFolderOption.Create);
             var subscriber = new object();
             MessagingCenter.Subscribe<Page, AlertArguments>(subscriber, Page.AlertSignalName, (page, args) => current.Alert = args);
             MessagingCenter.Subscribe<Page, PromptArguments>(subscriber, Page.PromptSignalName, (page, args) => current.Prompt = args);
