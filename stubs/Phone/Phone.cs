@@ -40,7 +40,6 @@ namespace ZALROZA.Phone
             // The app's data folder and its documents folder, which a phone always has.
             Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create);
             Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments, Environment.SpecialFolderOption.Create);
-            var subscriber = new object();
             MessagingCenter.Subscribe<Page, AlertArguments>(subscriber, Page.AlertSignalName, (page, args) => current.Alert = args);
             MessagingCenter.Subscribe<Page, PromptArguments>(subscriber, Page.PromptSignalName, (page, args) => current.Prompt = args);
             MessagingCenter.Subscribe<BasePopup>(subscriber, BasePopup.ShowSignalName, popup =>
@@ -48,11 +47,10 @@ namespace ZALROZA.Phone
                 current.Popup = popup;
                 popup.Dismissed += (sender, e) => { if (current.Popup == sender) current.Popup = null; };
             });
-            GC.KeepAlive(subscriber);
-            keep = subscriber;
         }
 
-        static object keep;
+        // MessagingCenter holds its subscribers weakly: this one lives as long as the phone.
+        static readonly object subscriber = new object();
 
         /// <summary>Starts the app, as a tap on its icon would.</summary>
         public void Start()
@@ -194,8 +192,6 @@ namespace ZALROZA.Phone
                     var cell = RowCell(list, row);
                     Do(() => list.NotifyRowTapped(row, cell));
                     break;
-                case ItemsView<Cell> _:
-                    throw new PhoneException(listName + " can't be selected");
                 case SelectableItemsView collection:
                     var item = Items(collection.ItemsSource).ElementAtOrDefault(row) ?? throw new PhoneException("no row " + row);
                     Do(() => collection.SelectedItem = item);
@@ -270,7 +266,7 @@ namespace ZALROZA.Phone
         public Element Screen => (Element)Popup ?? shown;
 
         bool IsRow(string listName, string row) =>
-            int.TryParse(row, out _) && Visible(Screen).Any(v => v.StyleId == listName && v is ItemsView<Cell> || v.StyleId == listName && v is ItemsView);
+            int.TryParse(row, out _) && Visible(Screen).Any(v => v.StyleId == listName && (v is ListView || v is ItemsView));
 
         /// <summary>A visible view of the screen by its name, or else by its text.</summary>
         public Element Find(string name)
@@ -398,7 +394,7 @@ namespace ZALROZA.Phone
             foreach (var view in Visible(Screen).Where(v => v.StyleId != null))
             {
                 string shows = Text(view);
-                if (view is ItemsView<Cell> || view is ItemsView)
+                if (view is ListView || view is ItemsView)
                     text.AppendLine(view.StyleId + ":" + ListRows(view));
                 else if (shows != null || view is Button)
                     text.AppendLine(view.StyleId + ": " + shows + (view is VisualElement v && !v.IsEnabled ? "  (not enabled)" : ""));
