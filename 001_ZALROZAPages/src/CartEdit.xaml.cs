@@ -55,7 +55,7 @@ namespace ZALROZA.Pages
                          WHERE D_ID = ?";
                 var dptlist = LocalDb.db.QueryAsync<DEPT>(strSQL2, d_code).Result;
                 var dept = dptlist.FirstOrDefault();
-                dpt = dept.D_FULLDESC;
+                dpt = dept?.D_FULLDESC;
             }
 
 

@@ -134,9 +134,9 @@ namespace ZALROZA.Pages
 
             string result = await DisplayPromptAsync("Price!", "Enter price", "OK", "", null, -1, Keyboard.Numeric, lbl_pri.Text);
 
-            // An empty prompt, or one that was cancelled, is rejected with the alert. Zero is
-            // accepted. Text that is not a number throws.
-            if (!string.IsNullOrEmpty(result) && decimal.Parse(result) >= 0)
+            // An empty prompt, one that was cancelled, or text that is not a number is rejected
+            // with the alert. Zero is accepted.
+            if (!string.IsNullOrEmpty(result) && decimal.TryParse(result, out glodPrice) && glodPrice >= 0)
             {
                 glodPrice = decimal.Parse(result);
             }
@@ -188,8 +188,8 @@ namespace ZALROZA.Pages
 
             string result = await DisplayPromptAsync("Quantity!", "Enter Quantity", "OK", "", null, -1, Keyboard.Numeric, lbl_qty.Text);
 
-            // Cancelling leaves the line unchanged. Text that is not an integer throws.
-            if (!string.IsNullOrEmpty(result))
+            // Cancelling, or text that is not an integer, leaves the line unchanged.
+            if (!string.IsNullOrEmpty(result) && int.TryParse(result, out glodQty))
             {
                 glodQty = int.Parse(result);
             }
@@ -266,12 +266,10 @@ namespace ZALROZA.Pages
 #pragma warning disable CA1310 // Specify StringComparison
                     foreach (var row in orcuprs)
                     {
-                        // Matching trims both ids, but the check below compares the untrimmed
-                        // I_ID, so an item whose id differs only by padding is added once from
-                        // orcupr and again with base prices.
+                        // Matching trims both ids; the row keeps the item's own id.
                         if (item.I_ID.Trim() == row.o_item.Trim())
                         {
-                            io_orcupr.io_id = row.o_item;
+                            io_orcupr.io_id = item.I_ID;
                             io_orcupr.io_class = item.I_CLASS;
                             io_orcupr.io_desc1 = item.I_DESC2;
                             io_orcupr.io_main = row.o_main;
@@ -296,11 +294,9 @@ namespace ZALROZA.Pages
                         }
                     }
                     
-                    // itemID is a page-level field that is only set when a match is found, so if
-                    // an item has no orcupr row it still holds the previous item's id and the item
-                    // gets a base-price row. One it_orcupr instance is filled either by the match
-                    // loop or by this block, never both, unless the ids differ as noted above.
-                    if (item.I_ID != itemID)
+                    // An item that no orcupr row filled gets a base-price row, so one it_orcupr
+                    // instance is filled either by the match loop or by this block, never both.
+                    if (io_orcupr.io_id == null)
                     {
                         io_orcupr.io_id = item.I_ID;
                         io_orcupr.io_class = item.I_CLASS;
@@ -510,11 +506,9 @@ namespace ZALROZA.Pages
             string itemID = L1.Text;
 
 #pragma warning disable CA1310 // Specify StringComparison
-            // Matches on Contains, not equality, so the first line whose id contains itemID gets
-            // the department, which can be a different item with a longer id. No match leaves
-            // GridFind null.
+            // The line with exactly this item id gets the department.
             var GridFind = orddets
-                .Where(i => i.od_id.Contains(itemID))
+                .Where(i => i.od_id == itemID)
                 .FirstOrDefault();
 #pragma warning restore CA1310
 
@@ -666,6 +660,8 @@ namespace ZALROZA.Pages
             cartEdit.i_qty = ordQty;
             cartEdit.i_damt = ordAmt;
             cartEdit.i_deptdiscA = disAmt;
+            cartEdit.i_profit = ordAmt - cartEdit.i_cost * ordQty;
+            cartEdit.i_comm = ordAmt == 0 ? 0 : cartEdit.i_profit * 4 / 25;
             await LocalDb.db.UpdateAsync(cartEdit);
 
             Show_Cart();

@@ -176,9 +176,8 @@ namespace ZALROZA.Pages
                     grd_timestamp.Text = JALVANIXDate.GetTimestamp(DateTime.Now);
                 }
                 string itemID = button.CommandParameter.ToString().Trim();
-                // Contains picks the first pending line whose id contains the button's id, not
-                // necessarily an exact match.
-                orddet orid = orddets.Where(i => i.od_id.Contains(itemID)).FirstOrDefault();
+                // The pending line is found by its exact id.
+                orddet orid = orddets.Where(i => i.od_id.Trim() == itemID).FirstOrDefault();
                 orid.od_qty = newQty;
                 orid.od_timestamp = grd_timestamp.Text;
 
@@ -200,8 +199,8 @@ namespace ZALROZA.Pages
             var grd_qty = (Label)grd_qp.FindByName("txt_qty");
             var grd_damt = (Label)grd_qp.FindByName("lbl_damt");
 
-            // Only an empty quantity is refused here.
-            if (!String.IsNullOrEmpty(grd_qty.Text))
+            // An empty or zero quantity is refused here, so it never goes below zero.
+            if (!String.IsNullOrEmpty(grd_qty.Text) && int.Parse(grd_qty.Text) > 0)
             {
                 decimal newPri = decimal.Parse(grd_pri.Text);
                 int newQty = int.Parse(grd_qty.Text);
@@ -211,7 +210,7 @@ namespace ZALROZA.Pages
                 grd_qty.Text = newQty.ToString();
                 grd_damt.Text = (newPri * newQty).ToString("C2");
                 string itemID = button.CommandParameter.ToString().Trim();
-                orddet orid = orddets.Where(i => i.od_id.Contains(itemID)).FirstOrDefault();
+                orddet orid = orddets.Where(i => i.od_id.Trim() == itemID).FirstOrDefault();
                 orid.od_qty = newQty;
 
 
@@ -258,9 +257,7 @@ namespace ZALROZA.Pages
                         cart.i_invoicedate = selectedInvDate;
                         cart.i_ispack = orddets2[i].od_ispack;
 
-                        // When a matching cart row was merged, the cost, amount, discount, profit,
-                        // commission, main and customer fields of this new CART keep their
-                        // defaults.
+                        // When a matching cart row was merged, this new CART is not inserted.
                         if (!await CartItemFound(orddets2[i].od_id.Trim(), (decimal)orddets2[i].od_qty, orddets2[i].od_selectedDept))
                         {
                             cart.i_cost = (orddets2[i].od_cost != null) ? decimal.Parse(orddets2[i].od_cost.ToString()) : 0;
@@ -287,9 +284,8 @@ namespace ZALROZA.Pages
                             cart.i_comm = Comm;
                             cart.i_billmain = orddets2[i].od_main;
                             cart.i_cust = orddets2[i].od_cust;
+                            listCart.Add(cart);
                         }
-
-                        listCart.Add(cart);
                     }
                 }
 
@@ -313,8 +309,7 @@ namespace ZALROZA.Pages
         {
             bool rtn = false;
 
-            // This lookup uses an exact id match, unlike the Contains match in the plus and minus
-            // handlers.
+            // This lookup uses an exact id match, as the plus and minus handlers do.
             orddet orsx = orddets.Where(o => o.od_id == barcode.Trim()).FirstOrDefault();
 
             // Matching is per customer, item and department, so one item can sit in the cart under
@@ -331,10 +326,13 @@ namespace ZALROZA.Pages
 
                         int nKey = cart[i].i_num;
                         // Quantities are summed with the existing row. Example: 3 in the cart plus
-                        // 2 new at price 5 gives i_qty 5 and i_damt 25. i_cost becomes the summed
-                        // quantity times the row's stored cost.
-                        string StrUpDateQry = string.Format("update CART set i_qty = {0}, i_cost = {1} * {2}, i_damt = {3} * {4} where i_num ={5}", cart[i].i_qty + (decimal)orsx.od_qty, cart[i].i_qty + (decimal)orsx.od_qty, cart[i].i_cost, cart[i].i_qty + (decimal)orsx.od_qty, orsx.od_pri, nKey);
-                        await LocalDb.db.ExecuteAsync(StrUpDateQry);
+                        // 2 new at price 5 gives i_qty 5 and i_damt 25. i_cost stays the unit cost;
+                        // discount, profit and commission are worked out again as for a new line.
+                        decimal nQty = cart[i].i_qty + (decimal)orsx.od_qty;
+                        decimal nDamt = nQty * orsx.od_pri;
+                        decimal nProfit = nDamt - cart[i].i_cost * nQty;
+                        string StrUpDateQry = "update CART set i_qty = ?, i_damt = ?, i_deptdiscA = ?, i_profit = ?, i_comm = ? where i_num = ?";
+                        await LocalDb.db.ExecuteAsync(StrUpDateQry, nQty, nDamt, nDamt * cart[i].i_deptdiscP / 100, nProfit, nDamt == 0 ? 0 : nProfit * 4 / 25, nKey);
                         rtn = true;
                     }
                 }
@@ -406,7 +404,7 @@ namespace ZALROZA.Pages
                 // ✅ Handle empty cart
                 CartListView.ItemsSource = null;
                 // With no cart rows, the whole cart section is hidden and the summary is reset to
-                // zero. The hidden discount label keeps its last value.
+                // zero.
                 SL_CartListView.IsVisible = false;
                 btn_cart.IsEnabled = false;
 
@@ -414,6 +412,8 @@ namespace ZALROZA.Pages
                 lbl_sub_damt.Text = (0).ToString("C2");
                 lbl_total_qry.Text = (0).ToString();
                 lbl_total_deptdisc.Text = (0).ToString("C2");
+                lbl_total_deptdisc_hidden.Text = (0).ToString("F2");
+                lbl_grand_damt.Text = (0).ToString("C2");
             }
         }
         private async void btn_remove_item_Clicked(object sender, EventArgs e)
@@ -480,6 +480,7 @@ namespace ZALROZA.Pages
             // "XXXX" is the default that Preferences returns when no price code was saved.
             if (_CustPriCode.TrimEnd() == "XXXX")
             {
+                activity_indicator.IsRunning = false;
                 await DisplayAlert("STOP!", "Customer Price Code Error!, Please Check Customer Price Code First!", "OK");
                 return;
             }
@@ -492,7 +493,7 @@ namespace ZALROZA.Pages
                 string result = await LocalDb.SubmitOrder(_CustID, _UserID, _CustType, _CustPriCode, _cdeptdiscAmt);
 
                 // Only a result starting with "Invoice" is reported as a successful submit.
-                if (result.Substring(0, 7) == "Invoice")
+                if (result.StartsWith("Invoice"))
                 {
                     await DisplayAlert("SUBMIT SUCCESS !", result, "OK");
                 }
@@ -511,7 +512,7 @@ namespace ZALROZA.Pages
             Preferences.Get("PageFrom", "Customer");
             await Navigation.PushAsync(new Cust());
         }
-        private void OnDelete(object sender, EventArgs e)
+        private async void OnDelete(object sender, EventArgs e)
         {
             // The menu item's CommandParameter carries the cart row's i_num.
             int nNum = System.Convert.ToInt32((sender as MenuItem).CommandParameter);
@@ -519,7 +520,7 @@ namespace ZALROZA.Pages
             try
             {
                 string strDelete1 = string.Format("DELETE FROM CART WHERE i_num = {0}", nNum);
-                LocalDb.db.ExecuteAsync(strDelete1);
+                await LocalDb.db.ExecuteAsync(strDelete1);
                 Show_Cart();
             }
             catch (Exception ex)

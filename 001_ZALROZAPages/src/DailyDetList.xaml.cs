@@ -62,7 +62,16 @@ namespace ZALROZA.Pages
             client.DefaultRequestHeaders.Add("JALVANIXKey", jalvanixDaily);
 
             var uri = endPoint + "DailyDetList/" + invNo;
-            var response = await client.GetStringAsync(uri);
+            string response;
+            try
+            {
+                response = await client.GetStringAsync(uri);
+            }
+            catch (Exception ex)
+            {
+                await DisplayAlert("Alert", "Server not reached: " + ex.Message, "ok");
+                return;
+            }
             items = JsonConvert.DeserializeObject<List<DailyDet>>(response);
 
             DailyDetListView.ItemsSource = string.Empty;

@@ -35,9 +35,8 @@ namespace ZALROZA.Pages {
                     img_item.Source = NameList;
                 }
                 else {
-                    // Replace acts on the whole path, so any "jpg" in the folder or item code also
-                    // becomes "JPG". For example, an item code of "jpg1" checks "JPG1.JPG".
-                    NameList = NameList.Replace("jpg", "JPG");
+                    // Only the extension changes to "JPG"; the folder and item code stay as they are.
+                    NameList = Path.Combine(directoryPath, itemCode + ".JPG");
                     if (File.Exists(NameList)) {
                         img_item.Source = NameList;
                     }

@@ -47,7 +47,14 @@ namespace ZALROZA.Pages {
 			string key = JALVANIXUtility.GetMd5Hash (JALVANIXUtility.JALVANIXPasswordGenerator (DateTime.Today));
 			client.DefaultRequestHeaders.Add ("JALVANIXKey", key);
 			string url = endPoint + "INVDETLIST/" + _InvNo;
-			string json = await client.GetStringAsync (url);
+			string json;
+			try {
+				json = await client.GetStringAsync (url);
+			}
+			catch (Exception ex) {
+				await DisplayAlert ("Alert", "Server not reached: " + ex.Message, "ok");
+				return;
+			}
 			invdet = JsonConvert.DeserializeObject<List<invdetlist>> (json).OrderBy (x => x.i_dept).ToList ();
 
 			decimal totQty = invdet.Sum (x => x.i_qty);

@@ -105,7 +105,7 @@ namespace ZALROZA.Pages
                 else
                 {
                     // jpg -> JPG
-                    jpgPath = jpgPath.Replace("jpg", "JPG");
+                    jpgPath = Path.Combine(filePath, itemID + ".JPG");
                     // A second lookup with the upper-case extension, because file names on the
                     // device can be case-sensitive.
                     if (File.Exists(jpgPath))

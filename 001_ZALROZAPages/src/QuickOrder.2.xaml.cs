@@ -107,10 +107,9 @@ namespace ZALROZA.Pages
             Label lbl_pri = (Label)ParentGrid.FindByName<Label>("txt_pri");
 
             string result = await DisplayPromptAsync(title: "Price!", message: "Enter price", initialValue: lbl_pri.Text, accept: "OK", cancel: "", maxLength: -1, keyboard: Keyboard.Numeric);
-            // An empty entry or a cancel is rejected, and a value of 0 is accepted despite the
-            // message. Non-numeric text makes decimal.Parse throw, which this async void handler
-            // does not catch.
-            if (!String.IsNullOrEmpty(result) && decimal.Parse(result) >= 0)
+            // An empty entry, a cancel or non-numeric text is rejected, and a value of 0 is
+            // accepted despite the message.
+            if (!String.IsNullOrEmpty(result) && decimal.TryParse(result, out glodPrice) && glodPrice >= 0)
             {
                 glodPrice = decimal.Parse(result);
             }
@@ -159,9 +158,8 @@ namespace ZALROZA.Pages
             Grid ParentGrid = (Grid)lbl_qty.Parent;
 
             string result = await DisplayPromptAsync(title: "Quantity!", message: "Enter Quantity", accept: "OK", cancel: "", maxLength: -1, keyboard: Keyboard.Numeric, initialValue: lbl_qty.Text);
-            // An empty entry leaves the row's quantity unchanged. int.Parse throws on decimal or
-            // non-numeric text.
-            if (!String.IsNullOrEmpty(result))
+            // An empty entry, or decimal or non-numeric text, leaves the row's quantity unchanged.
+            if (!String.IsNullOrEmpty(result) && int.TryParse(result, out glodQty))
             {
                 glodQty = int.Parse(result);
             }
@@ -379,14 +377,9 @@ namespace ZALROZA.Pages
             Grid ParentGrid = (Grid)picker.Parent;
             Grid ParentGrid1 = (Grid)picker.Parent.Parent;
 
-            Label lbl_item = (Label)(ParentGrid1.FindByName<Label>("txt_item"));
-            string itemID = lbl_item.Text;
-            // The row is found by substring match on the item id, so an id contained in a longer
-            // one can pick the wrong row. If nothing matches, orderDetails is null and the next
-            // line throws.
-            orddet orderDetails = orddets
-                .Where(i => i.od_id.Contains(itemID))
-                .FirstOrDefault();
+            // The row's own line is the picker's binding context, since one item id can stand in
+            // several rows, one for each department.
+            orddet orderDetails = (orddet)picker.BindingContext;
 
             orderDetails.od_selectedDept = depts;
 
@@ -520,6 +513,7 @@ namespace ZALROZA.Pages
                 ordRecord.i_qty = ordQty;
                 ordRecord.i_damt = ordAmt;
                 ordRecord.i_deptdiscA = disAmt;
+                ordRecord.i_profit = ordAmt - ordRecord.i_cost * ordQty;
 
                 await LocalDb.db.UpdateAsync(ordRecord);
             }

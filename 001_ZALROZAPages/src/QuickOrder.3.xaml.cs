@@ -244,8 +244,8 @@ namespace ZALROZA.Pages
             };
             Grid.SetRow(btnPlus, 0);
             Grid.SetColumn(btnPlus, 1);
-            // Plus, minus and history buttons all pass od_id as their parameter, so their handlers
-            // work on the line id rather than on the button's binding context.
+            // Plus, minus and history buttons all pass od_id as their parameter; plus and minus
+            // change the button's binding context, the row's own line.
             btnPlus.SetBinding(Button.CommandParameterProperty, "od_id");
             btnPlus.Clicked += btn_Plus_Clicked;
             RegisterName(nameScope, "btn_Plus", btnPlus);

@@ -150,10 +150,9 @@ namespace ZALROZA.Pages
                     lbl_timestamp.Text = JALVANIXDate.GetTimestamp(DateTime.Now);
                 }
 
-                var search_id = ((Button)sender).CommandParameter.ToString().Trim();
-                // The button's CommandParameter holds the item code, and the code is matched by
-                // substring.
-                orddet od_qty_Update = orddets.Where(i => i.od_id.Contains(search_id)).FirstOrDefault();
+                // The row's own line is the button's binding context, since one item code can
+                // stand in several rows, one for each department.
+                orddet od_qty_Update = (orddet)((Button)sender).BindingContext;
                 od_qty_Update.od_qty = iQty;
                 od_qty_Update.od_timestamp = lbl_timestamp.Text;
 
@@ -178,7 +177,7 @@ namespace ZALROZA.Pages
             Label lblLbl = (Label)baseGrid.FindByName("txt_qty");
             Label lblDamt = (Label)baseGrid.FindByName("lbl_damt");
 
-            if (!String.IsNullOrEmpty(lblLbl.Text))
+            if (!String.IsNullOrEmpty(lblLbl.Text) && int.Parse(lblLbl.Text) > 0)
             {
                 var _iPri = decimal.Parse(lblPrice.Text);
                 var iQty = int.Parse(lblLbl.Text);
@@ -187,8 +186,7 @@ namespace ZALROZA.Pages
                 lblLbl.Text = iQty.ToString();
                 lblDamt.Text = (_iPri * iQty).ToString("C2");
 
-                var search_id = ((Button)sender).CommandParameter.ToString().Trim();
-                orddet od_qty_Update = orddets.Where(i => i.od_id.Contains(search_id)).FirstOrDefault();
+                orddet od_qty_Update = (orddet)((Button)sender).BindingContext;
                 od_qty_Update.od_qty = iQty;
 
                 btn_cart.IsEnabled = true;
@@ -235,8 +233,8 @@ namespace ZALROZA.Pages
                         rs4.i_invoicedate = this.selectedInvDate;
                         rs4.i_ispack = ordCart[i].od_ispack;
 
-                        // Cost, amount, discount, profit and billing fields are filled in only
-                        // when no existing cart line took this quantity.
+                        // The line is filled in and inserted only when no existing cart line took
+                        // this quantity.
                         if (!await CartItemFound(ordCart[i].od_id.Trim(), ordCart[i].od_qty, ordCart[i].od_selectedDept))
                         {
                             decimal _cost = 0;
@@ -264,9 +262,8 @@ namespace ZALROZA.Pages
 
                             rs4.i_billmain = orcuprMain;
                             rs4.i_cust = ordCart[i].od_cust;
+                            listCart.Add(rs4);
                         }
-
-                        listCart.Add(rs4);
                     }
 
                 }
@@ -295,7 +292,7 @@ namespace ZALROZA.Pages
         {
             bool rtn = false;
 
-            orddet _item = orddets.Where(o => o.od_id == barcode.Trim()).FirstOrDefault();
+            orddet _item = orddets.Where(o => o.od_id == barcode.Trim() && o.od_selectedDept == dept).FirstOrDefault();
 
             // Matches the customer, item and department. The same item under another department is
             // treated as a different cart line.
@@ -312,10 +309,12 @@ namespace ZALROZA.Pages
 
                         // Two lines merge only when customer, item, department and unit price all
                         // match. Quantities add, and amount becomes the new quantity times the
-                        // price. Cost becomes the new quantity times the stored i_cost. Example: 3
-                        // in cart plus 2 picked at 2.50 gives i_qty 5 and i_damt 12.50.
-                        string exsql = "update CART set i_qty = ?, i_cost = ? * ?, i_damt = ? * ? where i_num = ?";
-                        await LocalDb.db.ExecuteAsync(exsql, _citem[i].i_qty + _item.od_qty, _citem[i].i_qty + _item.od_qty, _citem[i].i_cost, _citem[i].i_qty + _item.od_qty, _item.od_pri, _i_num);
+                        // price; discount and profit follow it, and i_cost stays the unit cost.
+                        // Example: 3 in cart plus 2 picked at 2.50 gives i_qty 5 and i_damt 12.50.
+                        decimal _qty = _citem[i].i_qty + _item.od_qty;
+                        decimal _damt = _qty * _item.od_pri;
+                        string exsql = "update CART set i_qty = ?, i_damt = ?, i_deptdiscA = ?, i_profit = ? where i_num = ?";
+                        await LocalDb.db.ExecuteAsync(exsql, _qty, _damt, _damt * _citem[i].i_deptdiscP / 100, _damt - _citem[i].i_cost * _qty, _i_num);
                         rtn = true;
                     }
                 }
@@ -370,8 +369,8 @@ namespace ZALROZA.Pages
                 lbl_total_qry.Text = total_qty.ToString();
 
                 lbl_total_deptdisc.Text = total_deptdisc.ToString("C2");
-                // The plain two-decimal copy of the discount total is what submit sends to the
-                // server. The currency text is for display only.
+                // A plain two-decimal copy of the discount total; the currency text is for display
+                // only.
                 lbl_total_deptdisc_hidden.Text = total_deptdisc.ToString("F2");
 
                 // Grand total is subtotal minus department discounts. Example: 120.00 - 6.00 shows
@@ -392,6 +391,8 @@ namespace ZALROZA.Pages
                 lbl_total_qry.Text = 0.ToString();
 
                 lbl_total_deptdisc.Text = 0.ToString("C2");
+                lbl_total_deptdisc_hidden.Text = 0.ToString("F2");
+                lbl_grand_damt.Text = 0.ToString("C2");
             }
 
         }
@@ -449,12 +450,15 @@ namespace ZALROZA.Pages
             string _CustType = Preferences.Get("CustType", "XXXX");
             string _CustPriCode = Preferences.Get("CustPriCode", "XXXX");
 
-            string _cdeptdiscAmt = lbl_total_deptdisc_hidden.Text.ToString();
+            // The cart's discount total is read from the database, since the cart may not have
+            // been shown on this page yet.
+            string _cdeptdiscAmt = (await LocalDb.GetTotalDeptDisc(_CustID)).ToString("F2");
 
             // "XXXX" is the default returned when no price code is stored, so it means none has
             // been chosen.
             if (_CustPriCode.TrimEnd() == "XXXX")
             {
+                activity_indicator.IsRunning = false;
                 await DisplayAlert("STOP!", "Customer Price Code Error!, Please Check Customer Price Code First!", "OK");
                 return;
             }
@@ -467,7 +471,7 @@ namespace ZALROZA.Pages
                     string submitMsg = await LocalDb.SubmitOrder(_CustID, _UserID, _CustType, _CustPriCode, _cdeptdiscAmt);
                     // A reply starting with "Invoice" counts as success. Any other text is shown
                     // as an error.
-                    if (submitMsg.Substring(0, 7) != "Invoice")
+                    if (!submitMsg.StartsWith("Invoice"))
                     {
                         await DisplayAlert("ALERT !", submitMsg, "OK");
                     }
@@ -491,7 +495,7 @@ namespace ZALROZA.Pages
             }
         }
 
-        void OnDelete(object sender, EventArgs e)
+        async void OnDelete(object sender, EventArgs e)
         {
             // The menu item's CommandParameter holds the cart line's i_num.
             int idx = Convert.ToInt32(((MenuItem)sender).CommandParameter);
@@ -499,7 +503,7 @@ namespace ZALROZA.Pages
             {
 
                 string exsql = "DELETE FROM CART WHERE i_num = ?";
-                LocalDb.db.ExecuteAsync(exsql, idx);
+                await LocalDb.db.ExecuteAsync(exsql, idx);
 
                 Show_Cart();
             }

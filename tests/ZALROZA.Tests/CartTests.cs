@@ -32,6 +32,7 @@ namespace ZALROZA.Tests
             stage.Run("swipe CartListView 0 Edit", "tap btn_Minus", "tap btn_Plus", "tap btn_Plus", "tap cmd_Continue");
             line = stage.Cart("C100")[0];
             Assert.Equal((3m, 9m, 0.27m), (line.i_qty, line.i_damt, line.i_deptdiscA));
+            Assert.Equal((1.5m, 0.24m), (line.i_profit, line.i_comm));
             Assert.Equal("$9.00", stage.Text("lbl_sub_damt"));
         }
 
@@ -75,7 +76,14 @@ namespace ZALROZA.Tests
 
             Assert.IsType<Pages.Cust>(stage.Phone.Page);
             Preferences.Set("UserID", "JOHN");
-            stage.Run("tap btn_Multi", "tap btn_submit");
+            // Quick Order submits a cart it has not shown yet; a reply that is not an invoice is refused.
+            Preferences.Set("ServerIpAddress", stage.Url + "/elsewhere");
+            stage.Run("tap btn_Quick", "tap btn_submit", "answer YES");
+            Assert.Equal("ALERT !: ", stage.AlertText);
+            stage.Run("answer OK");
+            Assert.Single(stage.Cart("C100"));
+            Preferences.Set("ServerIpAddress", stage.Url);
+            stage.Run("tap btn_Quick", "tap btn_submit");
             Assert.Equal("SUBMIT ORDER!: Do You Want To Submit This Order Now?", stage.AlertText);
             stage.Run("answer YES");
             Assert.Equal("SUBMIT SUCCESS !: Invoice : 1004 for GREEN MARKET, 1 lines, total 5.82", stage.AlertText);
@@ -83,6 +91,9 @@ namespace ZALROZA.Tests
             Assert.Empty(stage.Cart("C100"));
             Assert.IsType<Pages.Cust>(stage.Phone.Page);
             Assert.Equal("C100 : GREEN MARKET", stage.Text("lbl_Customer"));
+
+            stage.Run("tap btn_Multi", "tap btn_submit", "answer YES");
+            Assert.Equal("ALERT !: Order refused: the cart is empty", stage.AlertText);
         }
     }
 }

@@ -26,7 +26,10 @@ namespace ZALROZA.Tests
             Assert.Equal("Profit : $16.05", stage.Text("lbl_totprofit"));
             Assert.Equal("Margin : 27.20%", stage.Text("lbl_totmargin"));
 
-            stage.Run("back", "back", "tap btn_Data");
+            stage.Server.StopAsync().Wait();
+            stage.Run("back", "select DailyListView 0");
+            Assert.StartsWith("Alert: Server not reached", stage.AlertText);
+            stage.Run("answer ok", "back", "back", "tap btn_Data");
             Assert.IsType<Pages.DataManagement>(stage.Phone.Page);
         }
 
@@ -68,6 +71,10 @@ namespace ZALROZA.Tests
             stage.Phone.Do(() => stage.Phone.Page.Navigation.PushAsync(new Pages.InvoiceDetail("9999", 0m, 0m)));
             Assert.Contains("InvdetListView: (empty)", stage.Phone.Show());
             Assert.Equal("0", stage.Text("lbl_totQty"));
+
+            stage.Server.StopAsync().Wait();
+            stage.Run("back", "back", "select BalListView 1");
+            Assert.StartsWith("Alert: Server not reached", stage.AlertText);
         }
     }
 }

@@ -1,6 +1,8 @@
 using System.Linq;
 using Xamarin.Forms;
 using Xunit;
+using ZALROZA.Models;
+using ZALROZA.ProjectClass;
 
 namespace ZALROZA.Tests
 {
@@ -46,6 +48,9 @@ namespace ZALROZA.Tests
             stage.Run("back", "tap btn_Customer", "select CustListView " + Customers.BlueDeli, "tap btn_Multi", "type txt_itemgroup l");
             Assert.Contains("txt_pric=$32.00", stage.Row("ItemListView", 0));
             Assert.Contains("txt_pric=$2.60", stage.Row("ItemListView", 3));
+            // An item with no ORCUPR row of its own is found again by the same search.
+            stage.Run("type txt_itemgroup milk", "type txt_itemgroup milk");
+            Assert.Contains("MILK WHOLE 1GAL (1GAL)  50  txt_pric=$3.40", stage.Row("ItemListView", 0));
 
             // No ORCUPR rows at all: the item's own price, whatever the price code.
             stage.Run("back", "tap btn_Customer", "select CustListView " + Customers.SunFoods, "tap btn_Multi", "type txt_itemgroup milk");
@@ -104,12 +109,15 @@ namespace ZALROZA.Tests
 
             var lines = stage.Cart("C100");
             Assert.Equal(2, lines.Count);
-            Assert.Equal(("6", 5m, 15m, 0.18m), (lines[0].i_dept, lines[0].i_qty, lines[0].i_damt, lines[0].i_deptdiscA));
+            Assert.Equal(2, stage.CartRows);
+            // The merged line keeps its unit cost; its discount, profit and commission follow the new quantity.
+            Assert.Equal(("6", 5m, 15m, 0.45m), (lines[0].i_dept, lines[0].i_qty, lines[0].i_damt, lines[0].i_deptdiscA));
+            Assert.Equal((2.5m, 2.5m, 0.4m), (lines[0].i_cost, lines[0].i_profit, lines[0].i_comm));
             Assert.Equal(("", 1m, 3m), (lines[1].i_dept, lines[1].i_qty, lines[1].i_damt));
             Assert.Equal("$18.00", stage.Text("lbl_sub_damt"));
             Assert.Equal("6", stage.Text("lbl_total_qry"));
-            Assert.Equal("$0.18", stage.Text("lbl_total_deptdisc"));
-            Assert.Equal("$17.82", stage.Text("lbl_grand_damt"));
+            Assert.Equal("$0.45", stage.Text("lbl_total_deptdisc"));
+            Assert.Equal("$17.55", stage.Text("lbl_grand_damt"));
 
             // View cart, then back to the items with the picks kept.
             stage.Run("tap btn_back", "type txt_itemgroup apple", "tap ItemListView 0 btn_Plus", "tap ItemListView 0 btn_Plus", "tap Btn_Viewcart");
@@ -119,6 +127,28 @@ namespace ZALROZA.Tests
 
             stage.Run("tap btn_quick");
             Assert.IsType<Pages.QuickOrder>(stage.Phone.Page);
+        }
+
+        [Fact]
+        public void EachRowChangesItsOwnLineAndBadEntriesLeaveItAsItWas()
+        {
+            using var stage = new Stage();
+            stage.Ready(Customers.GreenMarket);
+            // An item whose id stands inside another's (1001).
+            new JALVANIXDatabase().db.InsertAsync(new IT { I_ID = "100", I_DESC2 = "APPLE FUJI 100CT", I_SIZE = "100CT", I_ISPACK = "N", I_ACTIVE = "Y", I_ONHAND = 5, I_COSTC = 10, I_PRIB1 = 12 }).Wait();
+            stage.Run("tap btn_Multi", "type txt_itemgroup apple", "tap ItemListView 1 btn_Minus");
+            Assert.Equal("Quantity!: The Quantity Can Not Be Zero", stage.AlertText);
+            stage.Run("answer OK");
+            Assert.Contains("txt_qty=0", stage.Row("ItemListView", 1));
+
+            stage.Run("tap ItemListView 1 btn_Plus", "tap ItemListView 1 btn_Plus", "tap ItemListView 1 btn_Minus", "pick ItemListView 1 txt_dept 0");
+            stage.Run("tap ItemListView 1 txt_qty", "answer 1.5");
+            Assert.Contains("txt_qty=1", stage.Row("ItemListView", 1));
+            stage.Run("tap ItemListView 1 txt_pric", "answer 1..5");
+            Assert.Equal("Price!: Please Enter Price Greater Than Zero", stage.AlertText);
+            stage.Run("answer OK", "tap btn_cart");
+            var line = Assert.Single(stage.Cart("C100"));
+            Assert.Equal(("100", "1", 1m, 12m), (line.i_item, line.i_dept, line.i_qty, line.i_damt));
         }
 
         static string TapCartWithNothingPicked(Stage stage)

@@ -1,4 +1,6 @@
 using Xunit;
+using ZALROZA.Models;
+using ZALROZA.ProjectClass;
 
 namespace ZALROZA.Tests
 {
@@ -40,6 +42,28 @@ namespace ZALROZA.Tests
 
             stage.Run("back", "tap btn_Customer", "select CustListView " + Customers.SunFoods, "tap btn_Quick");
             Assert.Equal("Previous Order Search!: No Previous Order Found!, Please Use New Entry(Multi) Order", stage.AlertText);
+        }
+
+        [Fact]
+        public void AnItemSoldUnderTwoDepartmentsKeepsARowAndACartLineForEach()
+        {
+            using var stage = new Stage();
+            stage.Ready(Customers.GreenMarket);
+            new JALVANIXDatabase().db.InsertAsync(new invdet { i_id = 1003, i_bill = "C100", i_item = "1001", i_desc1 = "APPLE GALA", i_dept = "7", i_qty = 1, i_pri = 29.5m }).Wait();
+            stage.Run("tap btn_Quick");
+            Assert.Contains("APPLE GALA (40CT)", stage.Row("ItemListView", 2));
+            stage.Run("tap ItemListView 2 btn_Plus", "tap ItemListView 2 txt_qty", "answer 1.5");
+            Assert.Contains("txt_qty=1", stage.Row("ItemListView", 2));
+            stage.Run("tap ItemListView 2 txt_pric", "answer 1..5");
+            Assert.Equal("Price!: Please Enter Price Greater Than Zero", stage.AlertText);
+            stage.Run("answer OK", "tap btn_cart");
+            Assert.Equal("7", Assert.Single(stage.Cart("C100")).i_dept);
+
+            stage.Run("tap btn_back", "tap ItemListView 2 btn_Plus", "tap ItemListView 2 btn_Plus", "tap ItemListView 0 btn_Plus", "tap btn_cart");
+            var lines = stage.Cart("C100");
+            Assert.Equal(2, stage.CartRows);
+            Assert.Equal(("7", 3m, 88.5m, 20m, 28.5m), (lines[0].i_dept, lines[0].i_qty, lines[0].i_damt, lines[0].i_cost, lines[0].i_profit));
+            Assert.Equal(("1", 1m), (lines[1].i_dept, lines[1].i_qty));
         }
     }
 }

@@ -74,6 +74,9 @@ namespace ZALROZA.Tests
         public List<CART> Cart(string custID) =>
             new JALVANIXDatabase().db.Table<CART>().Where(c => c.i_cust == custID).OrderBy(c => c.i_num).ToListAsync().Result;
 
+        /// <summary>Every cart line in the local database, whatever its customer.</summary>
+        public int CartRows => new JALVANIXDatabase().db.Table<CART>().CountAsync().Result;
+
         public string AlertText => Phone.Alert == null ? null : Phone.Alert.Title + ": " + Phone.Alert.Message;
 
         public void Dispose() => Server.DisposeAsync().AsTask().Wait();
