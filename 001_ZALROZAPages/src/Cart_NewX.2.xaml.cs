@@ -288,7 +288,6 @@ namespace ZALROZA.Pages
                             io_orcupr.io_preunit = item.I_PREUNIT;
                             io_orcupr.io_ispack = item.I_ISPACK;
 
-                            itemID = row.o_item;
                             io_orcuprs.Add(io_orcupr);                            
 
                         }
@@ -328,7 +327,6 @@ namespace ZALROZA.Pages
                         io_orcupr.io_preunit = item.I_PREUNIT;
                         io_orcupr.io_ispack = item.I_ISPACK;
 
-                        itemID = item.I_ID;
                         io_orcuprs.Add(io_orcupr);                       
 
                     }
@@ -362,7 +360,6 @@ namespace ZALROZA.Pages
                     io_orcupr.io_preunit = item.I_PREUNIT;
                     io_orcupr.io_ispack = item.I_ISPACK;
 
-                    itemID = item.I_ID;
                     io_orcuprs.Add(io_orcupr);
                 }
             }

@@ -20,8 +20,6 @@ namespace ZALROZA.Pages
 
         List<orddet> orddets = new List<orddet>();
 
-        string itemID = "";
-
         /// <summary>
         /// These values are read once when the page is created. A customer change afterwards is not
         /// seen by the search or the cart filters.

@@ -375,7 +375,6 @@ namespace ZALROZA.Pages
             string depts = Cdepts.D_ID.ToString();
 
             Grid ParentGrid = (Grid)picker.Parent;
-            Grid ParentGrid1 = (Grid)picker.Parent.Parent;
 
             // The row's own line is the picker's binding context, since one item id can stand in
             // several rows, one for each department.
