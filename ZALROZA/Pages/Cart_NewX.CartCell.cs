@@ -12,13 +12,13 @@ namespace ZALROZA.Pages
         public Cart_NewX()
         {
             InitializeComponent();
-            ItemListView.ItemTemplate = new DataTemplate(new cg { root = this }.LoadDataTemplate);
+            ItemListView.ItemTemplate = new DataTemplate(new OrderLineCell { root = this }.LoadDataTemplate);
             CartListView.ItemTemplate = new DataTemplate(CreateCartItemCell);
-            detHistoryView.ItemTemplate = new DataTemplate(LoadDataTemplate);
+            detHistoryView.ItemTemplate = new DataTemplate(CreateHistoryCell);
         }
 
-        /// <summary>The page whose handlers each item row that cg builds is wired to.</summary>
-        private sealed partial class cg
+        /// <summary>The page whose handlers each order line row that OrderLineCell builds is wired to.</summary>
+        private sealed partial class OrderLineCell
         {
             internal Cart_NewX root;
         }

@@ -7,7 +7,7 @@ namespace ZALROZA.Pages {
         /// Builds one invoice row; bindings resolve against each item's i_item, i_id, i_invdate and
         /// i_pri properties.
         /// </summary>
-        object LoadDataTemplate() {
+        object CreateHistoryCell() {
             var slo_3_1 = new StackLayout {
                 StyleId = "slo_3_1",
                 Padding = new Thickness(0)
@@ -60,17 +60,17 @@ namespace ZALROZA.Pages {
             Grid.SetColumn(invdate, 2);
             grd_3.Children.Add(invdate);
 
-            var tot = new Label {
+            var pri = new Label {
                 FontSize = Device.GetNamedSize(NamedSize.Micro, typeof(Label)),
                 HorizontalOptions = LayoutOptions.End,
                 VerticalOptions = LayoutOptions.Center
             };
             // "C2" formats with the current culture's currency symbol and two decimals, e.g.
             // 1234.5 shows as $1,234.50 under en-US.
-            tot.SetBinding(Label.TextProperty, new Binding("i_pri", stringFormat: "{0:C2}"));
-            Grid.SetRow(tot, 0);
-            Grid.SetColumn(tot, 3);
-            grd_3.Children.Add(tot);
+            pri.SetBinding(Label.TextProperty, new Binding("i_pri", stringFormat: "{0:C2}"));
+            Grid.SetRow(pri, 0);
+            Grid.SetColumn(pri, 3);
+            grd_3.Children.Add(pri);
 
             var btn_Invdet = new Button {
                 StyleId = "btn_Invdet",
@@ -85,8 +85,8 @@ namespace ZALROZA.Pages {
                 }
             };
             btn_Invdet.Clicked += new EventHandler(btn_Invdet_Clicked);
-            // CommandParameter is bound to i_pri, the row total, not i_id; btn_Invdet_Clicked
-            // receives that total through the button, so reading it as an invoice number would be
+            // CommandParameter is bound to i_pri, the sold price, not i_id; btn_Invdet_Clicked
+            // receives that price through the button, so reading it as an invoice number would be
             // wrong.
             btn_Invdet.SetBinding(Button.CommandParameterProperty, new Binding("i_pri"));
             Grid.SetRow(btn_Invdet, 0);

@@ -4,7 +4,7 @@ using Xamarin.Forms.Internals;
 
 namespace ZALROZA.Pages {
     public partial class Cart_NewX : ContentPage {
-        private sealed partial class cg
+        private sealed partial class OrderLineCell
         {
             /// <summary>
             /// Builds one cart row as a ViewCell; call it once per row, since every call creates

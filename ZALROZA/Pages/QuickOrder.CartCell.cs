@@ -11,7 +11,7 @@ namespace ZALROZA.Pages
         /// plus a hidden remove button. The bindings resolve against the line's binding context, so
         /// every path used here must exist on the bound item.
         /// </summary>
-        private ViewCell CreateItemCell()
+        private ViewCell CreateCartItemCell()
         {
             var editSwipeItem = new SwipeItem
             {

@@ -8,7 +8,7 @@ namespace ZALROZA.Pages
         /// Builds one row: four equal-width text columns plus a fixed 30-unit column for the
         /// details button, in a 30-unit-high grid.
         /// </summary>
-        ViewCell CreateInventoryCell()
+        ViewCell CreateHistoryCell()
         {
             var lbl_item = new Label
             {

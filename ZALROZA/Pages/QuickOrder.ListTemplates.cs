@@ -15,8 +15,8 @@ namespace ZALROZA.Pages
             // Builds the XAML layout; named elements stay null until this call returns.
             InitializeComponent();
             ItemListView.ItemTemplate = new DataTemplate(CreateOrderLineCell);
-            CartListView.ItemTemplate = new DataTemplate(CreateItemCell);
-            detHistoryView.ItemTemplate = new DataTemplate(CreateInventoryCell);
+            CartListView.ItemTemplate = new DataTemplate(CreateCartItemCell);
+            detHistoryView.ItemTemplate = new DataTemplate(CreateHistoryCell);
         }
     }
 }
