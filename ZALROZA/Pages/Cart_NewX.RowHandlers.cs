@@ -22,18 +22,19 @@ namespace ZALROZA.Pages
     public partial class Cart_NewX : ContentPage
     {
         /// <summary>
-        /// Keeps the row's price, quantity and amount labels in E1, E2, E3 and L1 so that a tap in
-        /// the history popup can write to this row.
+        /// Keeps the row's price, quantity and amount labels in historyRowPri, historyRowQty,
+        /// historyRowPric and historyRowDamt so that a tap in the history popup can write to this
+        /// row.
         /// </summary>
         private void btn_Hist_Clicked(object sender, EventArgs e)
         {
             Grid parentGrid = (Grid)((Button)sender).Parent;
 
-            E1 = (Label)parentGrid.FindByName("txt_pri");
-            E2 = (Label)parentGrid.FindByName("txt_qty");
-            E3 = (Label)parentGrid.FindByName("txt_pric");
+            historyRowPri = (Label)parentGrid.FindByName("txt_pri");
+            historyRowQty = (Label)parentGrid.FindByName("txt_qty");
+            historyRowPric = (Label)parentGrid.FindByName("txt_pric");
             
-            L1 = (Label)parentGrid.FindByName("lbl_damt");
+            historyRowDamt = (Label)parentGrid.FindByName("lbl_damt");
 
             orddet orddet = (orddet)((Button)sender).BindingContext;
             string item = orddet.od_id;
@@ -78,8 +79,9 @@ namespace ZALROZA.Pages
         }
 
         /// <summary>
-        /// Depends on btn_Hist_Clicked having set E1, E2, E3 and L1 for the row that opened the
-        /// popup. The sold price comes through CommandParameter.
+        /// Depends on btn_Hist_Clicked having set historyRowPri, historyRowQty, historyRowPric and
+        /// historyRowDamt for the row that opened the popup. The sold price comes through
+        /// CommandParameter.
         /// </summary>
         private void btn_Invdet_Clicked(object sender, EventArgs e)
         {
@@ -87,14 +89,14 @@ namespace ZALROZA.Pages
 
             decimal pri = decimal.Parse(((Button)sender).CommandParameter.ToString());
 
-            E1.Text = pri.ToString("F2");
-            ((orddet)E1.BindingContext).od_pri = pri;
+            historyRowPri.Text = pri.ToString("F2");
+            ((orddet)historyRowPri.BindingContext).od_pri = pri;
             // The amount uses the quantity shown in the label, so the label has to hold an
             // integer.
-            var vQty = int.Parse(E2.Text);
-            E3.Text = pri.ToString("C2");
+            var vQty = int.Parse(historyRowQty.Text);
+            historyRowPric.Text = pri.ToString("C2");
             // Example: a price of 2.50 with quantity 4 shows 10.00 as currency.
-            L1.Text = (pri * vQty).ToString("C2");
+            historyRowDamt.Text = (pri * vQty).ToString("C2");
 
         }
 

@@ -36,10 +36,10 @@ namespace ZALROZA.Pages
         decimal glodPrice;
         int glodQty;
 
-        Label E1 = new Label();
-        Label E2 = new Label();
-        Label E3 = new Label();
-        Label L1 = new Label();
+        Label historyRowPri = new Label();
+        Label historyRowQty = new Label();
+        Label historyRowPric = new Label();
+        Label historyRowDamt = new Label();
 
         bool itSwitch;
 

@@ -14,15 +14,15 @@ namespace ZALROZA.Pages
     {
         private void btn_Hist_Clicked(object sender, EventArgs e)
         {
-            Grid PG;
+            Grid parentGrid;
             Button btn = (Button)sender;
 
-            PG = (Grid)btn.Parent;
+            parentGrid = (Grid)btn.Parent;
             // The history popup's price button writes into these fields later, so they must point
             // at the row whose history is open.
-            E1 = (Label)PG.FindByName<Label>("txt_pri");
-            E2 = (Label)PG.FindByName<Label>("txt_qty");
-            L1 = (Label)PG.FindByName<Label>("lbl_damt");
+            historyRowPri = parentGrid.FindByName<Label>("txt_pri");
+            historyRowQty = parentGrid.FindByName<Label>("txt_qty");
+            historyRowDamt = parentGrid.FindByName<Label>("lbl_damt");
 
             orddet odd = (orddet)btn.BindingContext;
             string nItem_ID = odd.od_id;
@@ -73,11 +73,11 @@ namespace ZALROZA.Pages
             // into the row's price label and its orddet, and recomputes the line total from the
             // quantity label.
             decimal numPrice = decimal.Parse(((Button)sender).CommandParameter.ToString());
-            E1.Text = numPrice.ToString("F2");
-            ((orddet)E1.BindingContext).od_pri = numPrice;
-            int numQty = int.Parse(E2.Text);
+            historyRowPri.Text = numPrice.ToString("F2");
+            ((orddet)historyRowPri.BindingContext).od_pri = numPrice;
+            int numQty = int.Parse(historyRowQty.Text);
 
-            L1.Text = (numPrice * numQty).ToString("C2");
+            historyRowDamt.Text = (numPrice * numQty).ToString("C2");
 
         }
         private void RemarkPressed(object sender, FocusEventArgs e)

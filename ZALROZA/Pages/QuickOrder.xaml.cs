@@ -42,9 +42,9 @@ namespace ZALROZA.Pages
 
         private string orcuprMain = "";
 
-        Label E1 = new Label();
-        Label E2 = new Label();
-        Label L1 = new Label();
+        Label historyRowPri = new Label();
+        Label historyRowQty = new Label();
+        Label historyRowDamt = new Label();
 
         bool itSwitch = false;
 
