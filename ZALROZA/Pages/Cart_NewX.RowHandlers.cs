@@ -138,9 +138,9 @@ namespace ZALROZA.Pages
 
             // An empty prompt, one that was cancelled, or text that is not a number is rejected
             // with the alert. Zero is accepted.
-            if (!string.IsNullOrEmpty(result) && decimal.TryParse(result, out glodPrice) && glodPrice >= 0)
+            if (!string.IsNullOrEmpty(result) && decimal.TryParse(result, out enteredPrice) && enteredPrice >= 0)
             {
-                glodPrice = decimal.Parse(result);
+                enteredPrice = decimal.Parse(result);
             }
             else
             {
@@ -158,14 +158,14 @@ namespace ZALROZA.Pages
             var i = (orddet)((Label)sender).BindingContext;
 
 
-            if (glodPrice < 0)
+            if (enteredPrice < 0)
             {
                 await DisplayAlert("Price!", "Price can not below zero.", "OK");
                 return;
             }
-            else if (glodPrice != i.od_pri)
+            else if (enteredPrice != i.od_pri)
             { 
-                i.od_pri = glodPrice;
+                i.od_pri = enteredPrice;
             }
 
             // The line amount is price times quantity, for example 3.25 × 6 = 19.50.
@@ -175,8 +175,8 @@ namespace ZALROZA.Pages
 
             // Both the price and quantity fields go back to zero after each edit, so no value is
             // carried over to the next row.
-            glodPrice = 0;
-            glodQty = 0;
+            enteredPrice = 0;
+            enteredQty = 0;
             btn_cart.IsEnabled = true;
 
 
@@ -191,13 +191,13 @@ namespace ZALROZA.Pages
             string result = await DisplayPromptAsync("Quantity!", "Enter Quantity", "OK", "", null, -1, Keyboard.Numeric, lbl_qty.Text);
 
             // Cancelling, or text that is not an integer, leaves the line unchanged.
-            if (!string.IsNullOrEmpty(result) && int.TryParse(result, out glodQty))
+            if (!string.IsNullOrEmpty(result) && int.TryParse(result, out enteredQty))
             {
-                glodQty = int.Parse(result);
+                enteredQty = int.Parse(result);
             }
             else
             {
-                glodQty = 0;
+                enteredQty = 0;
                 return;
             }
 
@@ -206,13 +206,13 @@ namespace ZALROZA.Pages
             lbl_qty.Text = result;
 
             var i = (orddet)((Label)sender).BindingContext;
-            i.od_qty = glodQty;
+            i.od_qty = enteredQty;
             // Recalculates with the line's current price, for example 4 × 2.00 = 8.00.
-            i.od_damt = i.od_pri * glodQty;
+            i.od_damt = i.od_pri * enteredQty;
             lbl_damt.Text = i.od_damt.ToString("C2");
 
-            glodPrice = 0;
-            glodQty = 0;
+            enteredPrice = 0;
+            enteredQty = 0;
             btn_cart.IsEnabled = true;
 
         }

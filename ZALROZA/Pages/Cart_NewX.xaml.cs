@@ -33,8 +33,8 @@ namespace ZALROZA.Pages
         string newPrice = "";
         string barcode = "";
         decimal iQty;
-        decimal glodPrice;
-        int glodQty;
+        decimal enteredPrice;
+        int enteredQty;
 
         Label historyRowPri = new Label();
         Label historyRowQty = new Label();
@@ -164,7 +164,7 @@ namespace ZALROZA.Pages
                 decimal newPri = decimal.Parse(grd_pri.Text);
                 int newQty = int.Parse(grd_qty.Text);
                 newQty += 1;
-                this.glodQty = newQty;
+                this.enteredQty = newQty;
                 grd_qty.Text = newQty.ToString();
                 grd_damt.Text = (newPri * newQty).ToString("C2");
                 // The timestamp is set only on the first increment, so it keeps the time the item
@@ -204,7 +204,7 @@ namespace ZALROZA.Pages
                 int newQty = int.Parse(grd_qty.Text);
 
                 newQty -= 1;
-                this.glodQty = newQty;
+                this.enteredQty = newQty;
                 grd_qty.Text = newQty.ToString();
                 grd_damt.Text = (newPri * newQty).ToString("C2");
                 string itemID = button.CommandParameter.ToString().Trim();

@@ -109,9 +109,9 @@ namespace ZALROZA.Pages
             string result = await DisplayPromptAsync(title: "Price!", message: "Enter price", initialValue: lbl_pri.Text, accept: "OK", cancel: "", maxLength: -1, keyboard: Keyboard.Numeric);
             // An empty entry, a cancel or non-numeric text is rejected, and a value of 0 is
             // accepted despite the message.
-            if (!String.IsNullOrEmpty(result) && decimal.TryParse(result, out glodPrice) && glodPrice >= 0)
+            if (!String.IsNullOrEmpty(result) && decimal.TryParse(result, out enteredPrice) && enteredPrice >= 0)
             {
-                glodPrice = decimal.Parse(result);
+                enteredPrice = decimal.Parse(result);
             }
             else
             {
@@ -128,15 +128,15 @@ namespace ZALROZA.Pages
 
             orddet odd = (orddet)((Label)sender).BindingContext;
 
-            if (glodPrice < 0)
+            if (enteredPrice < 0)
             {
                 await DisplayAlert("Price!", "Price can not below zero.", "OK");
                 return;
             }
 
-            if (glodPrice != odd.od_pri)
+            if (enteredPrice != odd.od_pri)
             {
-                odd.od_pri = glodPrice;
+                odd.od_pri = enteredPrice;
             }
 
             // The line amount is recomputed from the stored price and quantity. For example, a
@@ -144,10 +144,10 @@ namespace ZALROZA.Pages
             odd.od_damt = odd.od_pri * odd.od_qty;
             lbl_damt.Text = odd.od_damt.ToString("C2");
 
-            // glodPrice and glodQty are field-level scratch values. Resetting them here keeps a
-            // later prompt from reusing a stale value.
-            glodPrice = 0;
-            glodQty = 0;
+            // enteredPrice and enteredQty are field-level scratch values. Resetting them here keeps
+            // a later prompt from reusing a stale value.
+            enteredPrice = 0;
+            enteredQty = 0;
 
             btn_cart.IsEnabled = true;
 
@@ -159,13 +159,13 @@ namespace ZALROZA.Pages
 
             string result = await DisplayPromptAsync(title: "Quantity!", message: "Enter Quantity", accept: "OK", cancel: "", maxLength: -1, keyboard: Keyboard.Numeric, initialValue: lbl_qty.Text);
             // An empty entry, or decimal or non-numeric text, leaves the row's quantity unchanged.
-            if (!String.IsNullOrEmpty(result) && int.TryParse(result, out glodQty))
+            if (!String.IsNullOrEmpty(result) && int.TryParse(result, out enteredQty))
             {
-                glodQty = int.Parse(result);
+                enteredQty = int.Parse(result);
             }
             else
             {
-                glodQty = 0;
+                enteredQty = 0;
                 return;
             }
 
@@ -174,15 +174,15 @@ namespace ZALROZA.Pages
             lbl_qty.Text = result;
 
             orddet orderDetails = (orddet)((Label)sender).BindingContext;
-            orderDetails.od_qty = glodQty;
+            orderDetails.od_qty = enteredQty;
 
             // The amount uses the row's current price, so a price edited first is already
             // reflected in the new total.
-            orderDetails.od_damt = orderDetails.od_pri * glodQty;
+            orderDetails.od_damt = orderDetails.od_pri * enteredQty;
             lbl_damt.Text = orderDetails.od_damt.ToString("C2");
 
-            glodPrice = 0;
-            glodQty = 0;
+            enteredPrice = 0;
+            enteredQty = 0;
             btn_cart.IsEnabled = true;
         }
         private void btn_back_Clicked(object sender, EventArgs e)

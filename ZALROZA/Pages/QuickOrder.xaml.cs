@@ -27,8 +27,8 @@ namespace ZALROZA.Pages
         private List<orddet> orddets = new List<orddet>();
 
         private decimal iPrice;
-        private decimal glodPrice;
-        private int glodQty;
+        private decimal enteredPrice;
+        private int enteredQty;
 
 
         private string _UserID = Preferences.Get("UserID", "XXXX");
@@ -139,7 +139,7 @@ namespace ZALROZA.Pages
                 var iPri = decimal.Parse(lblPrice.Text);
                 var iQty = int.Parse(lblLbl.Text);
                 iQty = iQty + 1;
-                glodQty = iQty;
+                enteredQty = iQty;
                 lblLbl.Text = iQty.ToString();
                 lblDamt.Text = (iPri * iQty).ToString("C2");
 
@@ -182,7 +182,7 @@ namespace ZALROZA.Pages
                 var _iPri = decimal.Parse(lblPrice.Text);
                 var iQty = int.Parse(lblLbl.Text);
                 iQty = iQty - 1;
-                glodQty = iQty;
+                enteredQty = iQty;
                 lblLbl.Text = iQty.ToString();
                 lblDamt.Text = (_iPri * iQty).ToString("C2");
 
