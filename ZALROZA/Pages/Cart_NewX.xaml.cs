@@ -27,12 +27,8 @@ namespace ZALROZA.Pages
         string _UserID = Preferences.Get("UserID", "XXXX");
         string _CustID = Preferences.Get("CustID", "XXXX");
         string _CustPriCode = Preferences.Get("CustPriCode", "2");
-        string endPoint = Preferences.Get("ServerIpAddress", "XXXX") + "/MOBILE/";
 
         string itemgroup;
-        string newPrice = "";
-        string barcode = "";
-        decimal iQty;
         decimal enteredPrice;
         int enteredQty;
 
@@ -303,31 +299,31 @@ namespace ZALROZA.Pages
             }
         }
 
-        private async Task<bool> CartItemFound(string barcode, decimal iQty, string dept)
+        private async Task<bool> CartItemFound(string itemID, decimal iQty, string dept)
         {
             bool rtn = false;
 
             // This lookup uses an exact id match, as the plus and minus handlers do.
-            orddet orsx = orddets.Where(o => o.od_id == barcode.Trim()).FirstOrDefault();
+            orddet orderLine = orddets.Where(o => o.od_id == itemID.Trim()).FirstOrDefault();
 
             // Matching is per customer, item and department, so one item can sit in the cart under
             // several departments.
-            var cart = await LocalDb.db.Table<CART>().Where(c => c.i_cust == _CustID && c.i_item == barcode && c.i_dept == dept).ToListAsync();
+            var cart = await LocalDb.db.Table<CART>().Where(c => c.i_cust == _CustID && c.i_item == itemID && c.i_dept == dept).ToListAsync();
             if (cart.Count() > 0)
             {
                 for (int i = 0; i < cart.Count(); i++)
                 {
                     // Only a row with the same price is merged, so the same item at a different
                     // price stays a separate cart line.
-                    if (cart[i].i_pri == orsx.od_pri)
+                    if (cart[i].i_pri == orderLine.od_pri)
                     {
 
                         int nKey = cart[i].i_num;
                         // Quantities are summed with the existing row. Example: 3 in the cart plus
                         // 2 new at price 5 gives i_qty 5 and i_damt 25. i_cost stays the unit cost;
                         // discount, profit and commission are worked out again as for a new line.
-                        decimal nQty = cart[i].i_qty + (decimal)orsx.od_qty;
-                        decimal nDamt = nQty * orsx.od_pri;
+                        decimal nQty = cart[i].i_qty + orderLine.od_qty;
+                        decimal nDamt = nQty * orderLine.od_pri;
                         decimal nProfit = nDamt - cart[i].i_cost * nQty;
                         string StrUpDateQry = "update CART set i_qty = ?, i_damt = ?, i_deptdiscA = ?, i_profit = ?, i_comm = ? where i_num = ?";
                         await LocalDb.db.ExecuteAsync(StrUpDateQry, nQty, nDamt, nDamt * cart[i].i_deptdiscP / 100, nProfit, nDamt == 0 ? 0 : nProfit * 4 / 25, nKey);

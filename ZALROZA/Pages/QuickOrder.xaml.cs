@@ -26,7 +26,6 @@ namespace ZALROZA.Pages
 
         private List<orddet> orddets = new List<orddet>();
 
-        private decimal iPrice;
         private decimal enteredPrice;
         private int enteredQty;
 
@@ -38,7 +37,6 @@ namespace ZALROZA.Pages
         /// the default, which blocks the order.
         /// </summary>
         private string _CustPriCode = Preferences.Get("CustPriCode", "2");
-        private string endPoint = Preferences.Get("ServerIpAddress", "XXXX") + "/MOBILE/";
 
         private string orcuprMain = "";
 
@@ -130,17 +128,17 @@ namespace ZALROZA.Pages
 
             Grid itemGrid = (Grid)BtnPlus.Parent.Parent;
             Label lblPrice = (Label)itemGrid.FindByName("txt_pri");
-            Label lblLbl = (Label)baseGrid.FindByName("txt_qty");
+            Label lblQty = (Label)baseGrid.FindByName("txt_qty");
             Label lblDamt = (Label)baseGrid.FindByName("lbl_damt");
             Label lbl_timestamp = (Label)itemGrid.FindByName("lbl_timestamp");
 
             if (!string.IsNullOrEmpty(lblPrice.Text) && decimal.Parse(lblPrice.Text) >= 0)
             {
                 var iPri = decimal.Parse(lblPrice.Text);
-                var iQty = int.Parse(lblLbl.Text);
+                var iQty = int.Parse(lblQty.Text);
                 iQty = iQty + 1;
                 enteredQty = iQty;
-                lblLbl.Text = iQty.ToString();
+                lblQty.Text = iQty.ToString();
                 lblDamt.Text = (iPri * iQty).ToString("C2");
 
                 // The timestamp is set on the first increment only. Later clicks keep the time the
@@ -174,16 +172,16 @@ namespace ZALROZA.Pages
             Grid itemGrid = (Grid)BtnMinus.Parent.Parent;
 
             Label lblPrice = (Label)itemGrid.FindByName("txt_pri");
-            Label lblLbl = (Label)baseGrid.FindByName("txt_qty");
+            Label lblQty = (Label)baseGrid.FindByName("txt_qty");
             Label lblDamt = (Label)baseGrid.FindByName("lbl_damt");
 
-            if (!String.IsNullOrEmpty(lblLbl.Text) && int.Parse(lblLbl.Text) > 0)
+            if (!String.IsNullOrEmpty(lblQty.Text) && int.Parse(lblQty.Text) > 0)
             {
                 var _iPri = decimal.Parse(lblPrice.Text);
-                var iQty = int.Parse(lblLbl.Text);
+                var iQty = int.Parse(lblQty.Text);
                 iQty = iQty - 1;
                 enteredQty = iQty;
-                lblLbl.Text = iQty.ToString();
+                lblQty.Text = iQty.ToString();
                 lblDamt.Text = (_iPri * iQty).ToString("C2");
 
                 orddet od_qty_Update = (orddet)((Button)sender).BindingContext;
@@ -288,22 +286,22 @@ namespace ZALROZA.Pages
         }
 
         //////////// Check Cart Item ////////////
-        private async Task<bool> CartItemFound(string barcode, decimal iQty, string dept)
+        private async Task<bool> CartItemFound(string itemID, decimal iQty, string dept)
         {
             bool rtn = false;
 
-            orddet _item = orddets.Where(o => o.od_id == barcode.Trim() && o.od_selectedDept == dept).FirstOrDefault();
+            orddet orderLine = orddets.Where(o => o.od_id == itemID.Trim() && o.od_selectedDept == dept).FirstOrDefault();
 
             // Matches the customer, item and department. The same item under another department is
             // treated as a different cart line.
-            List<CART> _citem = await LocalDb.db.Table<CART>().Where(c => c.i_cust ==  _CustID && c.i_item == barcode && c.i_dept == dept).ToListAsync();
+            List<CART> _citem = await LocalDb.db.Table<CART>().Where(c => c.i_cust ==  _CustID && c.i_item == itemID && c.i_dept == dept).ToListAsync();
             if (_citem.Count() > 0)
             {
                 for (int i = 0; i < _citem.Count(); i++)
                 {
                     // Only cart rows at the same unit price absorb the new quantity, so one item
                     // at two prices keeps two separate lines.
-                    if (_citem[i].i_pri == _item.od_pri)
+                    if (_citem[i].i_pri == orderLine.od_pri)
                     {
                         int _i_num = _citem[i].i_num;
 
@@ -311,8 +309,8 @@ namespace ZALROZA.Pages
                         // match. Quantities add, and amount becomes the new quantity times the
                         // price; discount and profit follow it, and i_cost stays the unit cost.
                         // Example: 3 in cart plus 2 picked at 2.50 gives i_qty 5 and i_damt 12.50.
-                        decimal _qty = _citem[i].i_qty + _item.od_qty;
-                        decimal _damt = _qty * _item.od_pri;
+                        decimal _qty = _citem[i].i_qty + orderLine.od_qty;
+                        decimal _damt = _qty * orderLine.od_pri;
                         string exsql = "update CART set i_qty = ?, i_damt = ?, i_deptdiscA = ?, i_profit = ? where i_num = ?";
                         await LocalDb.db.ExecuteAsync(exsql, _qty, _damt, _damt * _citem[i].i_deptdiscP / 100, _damt - _citem[i].i_cost * _qty, _i_num);
                         rtn = true;
