@@ -118,14 +118,14 @@ namespace ZALROZA.Pages
 
         private async void lbl_item_Tapped(object sender, EventArgs e)
         {
-            Page playingWith = new Image((sender as Label).Text);
-            await Navigation.PushModalAsync(playingWith);
+            Page imagePage = new Image((sender as Label).Text);
+            await Navigation.PushModalAsync(imagePage);
         }
 
         private async void lbl_desc_Tapped(object sender, EventArgs e)
         {
-            Page playingWith = new Image(((orddet)((Label)sender).BindingContext).od_id);
-            await Navigation.PushModalAsync(playingWith);
+            Page imagePage = new Image(((orddet)((Label)sender).BindingContext).od_id);
+            await Navigation.PushModalAsync(imagePage);
         }
 
         private async void lbl_price_Tapped(object sender, EventArgs e)
@@ -152,7 +152,6 @@ namespace ZALROZA.Pages
             lbl_pric.Text = Convert.ToDecimal(result).ToString("C2");
 
             Label lbl_damt = (Label)ParentGrid.FindByName("lbl_damt");
-            Label L1 = (Label)ParentGrid.FindByName("txt_qty");
             lbl_pri.Text = result;
 
             var i = (orddet)((Label)sender).BindingContext;
@@ -496,13 +495,12 @@ namespace ZALROZA.Pages
 #pragma warning disable CA1305 // Specify IFormatProvider
             var deptID = selectedPickerItem.D_ID.ToString();
 #pragma warning restore CA1305 // Specify IFormatProvider
-            var ParentGrid = (Grid)picker.Parent;
 
             // The item label lives in the grid one level above the picker's own grid.
-            var SV = (Grid)picker.Parent.Parent;
-            Label L1 = (Label)SV.FindByName("txt_item");
+            var rowGrid = (Grid)picker.Parent.Parent;
+            Label txt_item = (Label)rowGrid.FindByName("txt_item");
 
-            string itemID = L1.Text;
+            string itemID = txt_item.Text;
 
 #pragma warning disable CA1310 // Specify StringComparison
             // The line with exactly this item id gets the department.

@@ -260,21 +260,21 @@ namespace ZALROZA.Pages
                             // 200.00 at 5 gives 10.00.
                             cart.i_deptdiscA = cart.i_damt * orddets2[i].od_deptdiscP / 100;
 
-                            decimal a = cart.i_cost * orddets2[i].od_qty;
-                            decimal b = cart.i_damt - a;
-                            cart.i_profit = b;
+                            decimal costAmt = cart.i_cost * orddets2[i].od_qty;
+                            decimal profit = cart.i_damt - costAmt;
+                            cart.i_profit = profit;
 
-                            decimal a2b2 = 0;
+                            decimal margin = 0;
                             // A zero line amount would divide by zero, so the margin stays 0 and
                             // the commission for that line is 0.
                             if (cart.i_damt != 0)
                             {
-                                a2b2 = b / cart.i_damt;
+                                margin = profit / cart.i_damt;
                             }
                             // Commission is 4/25 (16%) of the margin dollars, since damt * (profit
                             // / damt) = profit. Example: damt 100 and cost 60 give profit 40,
                             // margin 0.4 and Comm = 100 * 4 * 0.4 / 25 = 6.4.
-                            decimal Comm = cart.i_damt * 4 * a2b2 / 25;
+                            decimal Comm = cart.i_damt * 4 * margin / 25;
                             cart.i_comm = Comm;
                             cart.i_billmain = orddets2[i].od_main;
                             cart.i_cust = orddets2[i].od_cust;

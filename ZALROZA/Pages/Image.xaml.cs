@@ -6,9 +6,9 @@ using Xamarin.Forms.Xaml;
 namespace ZALROZA.Pages {
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Image : ContentPage {
-        public Image(string par1) {
+        public Image(string itemCode) {
             InitializeComponent();
-            ShowImageFile(par1);
+            ShowImageFile(itemCode);
         }
 
         /// <summary>
@@ -27,18 +27,18 @@ namespace ZALROZA.Pages {
                 default:
                     throw new NotImplementedException("Platform not supported");
             }
-            string NameList = "";
+            string imagePath = "";
             string imageName = itemCode + ".jpg";
             try {
-                NameList = Path.Combine(directoryPath, imageName);
-                if (File.Exists(NameList)) {
-                    img_item.Source = NameList;
+                imagePath = Path.Combine(directoryPath, imageName);
+                if (File.Exists(imagePath)) {
+                    img_item.Source = imagePath;
                 }
                 else {
                     // Only the extension changes to "JPG"; the folder and item code stay as they are.
-                    NameList = Path.Combine(directoryPath, itemCode + ".JPG");
-                    if (File.Exists(NameList)) {
-                        img_item.Source = NameList;
+                    imagePath = Path.Combine(directoryPath, itemCode + ".JPG");
+                    if (File.Exists(imagePath)) {
+                        img_item.Source = imagePath;
                     }
                     else {
                         // This is the placeholder shown when neither spelling of the file exists.

@@ -24,9 +24,9 @@ namespace ZALROZA.Pages {
 
 		private decimal totInvAmt = 0.00m;
 
-		public InvoiceDetail (string par1, decimal discount, decimal totinvamt) {
+		public InvoiceDetail (string invNo, decimal discount, decimal totinvamt) {
 			InitializeComponent ();
-			_InvNo = par1.Trim ();
+			_InvNo = invNo.Trim ();
 			invDiscount = discount;
 			totInvAmt = totinvamt;
 			Title = "Invoice Detail (" + _InvNo + ")";

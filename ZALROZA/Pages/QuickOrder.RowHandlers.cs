@@ -33,22 +33,22 @@ namespace ZALROZA.Pages
               "                            WHERE i_bill = ? AND i_item = ?\r\n" +
               "                            ORDER BY i_id DESC LIMIT 3";
             // .Result blocks the UI thread until the query finishes.
-            var invdet = LocalDb.db.QueryAsync<invdet>
+            var invdets = LocalDb.db.QueryAsync<invdet>
                     (sqlQuery, nCustID, nItem_ID).Result.ToList();
 
             List<invdet> invDetList = new List<invdet>();
-            foreach (invdet a in invdet)
+            foreach (invdet sold in invdets)
             {
-                invdet aaa = new invdet();
+                invdet copy = new invdet();
 
-                aaa.i_id = a.i_id;
-                aaa.i_bill = a.i_bill;
-                aaa.i_invdate = a.i_invdate;
-                aaa.i_item = a.i_item;
-                aaa.i_pri = a.i_pri;
-                aaa.i_qty = a.i_qty;
+                copy.i_id = sold.i_id;
+                copy.i_bill = sold.i_bill;
+                copy.i_invdate = sold.i_invdate;
+                copy.i_item = sold.i_item;
+                copy.i_pri = sold.i_pri;
+                copy.i_qty = sold.i_qty;
 
-                invDetList.Add(aaa);
+                invDetList.Add(copy);
             }
             // The source is reset before rebinding so the list view refreshes even if it held the
             // same kind of list.
@@ -122,7 +122,6 @@ namespace ZALROZA.Pages
             lbl_pric.Text = Convert.ToDecimal(result).ToString("C2");
 
             Label lbl_damt = (Label)ParentGrid.FindByName<Label>("lbl_damt");
-            Label lbl_qty = (Label)ParentGrid.FindByName<Label>("txt_qty");
 
             lbl_pri.Text = result;
 
@@ -223,11 +222,11 @@ namespace ZALROZA.Pages
 
             // An extra department with an empty id is appended to every picker list. Its empty id
             // falls to the default branch of the discount switch, giving a 0% discount.
-            DEPT d10 = new DEPT();
-            d10.D_ID = "";
-            d10.D_DESC = "10:NONE";
-            d10.D_FULLDESC = "10:NONE";
-            dept.Add(d10);
+            DEPT noDept = new DEPT();
+            noDept.D_ID = "";
+            noDept.D_DESC = "10:NONE";
+            noDept.D_FULLDESC = "10:NONE";
+            dept.Add(noDept);
 
             // Rows are grouped by item and department, so an item sold under two departments shows
             // as two rows. The first parameter echoes the customer id back as qo_bill. Rows come
@@ -367,20 +366,19 @@ namespace ZALROZA.Pages
         private void txt_dept_SelectedIndexChanged(object sender, EventArgs e)
         {
             Picker picker = (Picker)sender;
-            DEPT Cdepts = (DEPT)picker.SelectedItem;
-            if (Cdepts == null)
+            DEPT selectedDept = (DEPT)picker.SelectedItem;
+            if (selectedDept == null)
             {
                 return;
             }
-            string depts = Cdepts.D_ID.ToString();
+            string deptID = selectedDept.D_ID.ToString();
 
-            Grid ParentGrid = (Grid)picker.Parent;
 
             // The row's own line is the picker's binding context, since one item id can stand in
             // several rows, one for each department.
             orddet orderDetails = (orddet)picker.BindingContext;
 
-            orderDetails.od_selectedDept = depts;
+            orderDetails.od_selectedDept = deptID;
 
 
             var sqlQuery =
@@ -407,7 +405,7 @@ namespace ZALROZA.Pages
             {
                 // Department ids "1" to "9" map to the nine CUDEPT percentage columns in query
                 // order. Any other id, and a customer with no CUST row, give 0%.
-                switch (depts)
+                switch (deptID)
                 {
                     case "1":
                         percent = cust_cudept[0].CD_1;
@@ -465,10 +463,10 @@ namespace ZALROZA.Pages
 
         private async void btn_multi_Clicked(object sender, EventArgs e)
         {
-            var popSec = new Cart_NewX(selectedInvDate);
+            var multiOrder = new Cart_NewX(selectedInvDate);
             // PageFrom tells the next page which screen opened it.
             Preferences.Set("PageFrom", "QuickOrder");
-            await Navigation.PushAsync(popSec);
+            await Navigation.PushAsync(multiOrder);
         }
 
         private async void EditSwipeItem_Invoked(object sender, EventArgs e)
