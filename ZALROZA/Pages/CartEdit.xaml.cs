@@ -34,7 +34,7 @@ namespace ZALROZA.Pages
         }
 
 
-        ZALROZA.ProjectClass.JALVANIXDatabase LocalDb = new ProjectClass.JALVANIXDatabase();
+        JALVANIXDatabase LocalDb = new JALVANIXDatabase();
 
 
         public void ShowCartItem()

@@ -395,7 +395,7 @@ namespace ZALROZA.Pages
                 output.od_qty = 0;
                 output.od_cost = p.io_costc;
                 output.od_cust = cID.Trim();
-                output.od_user = _UserID.ToString().Trim();
+                output.od_user = _UserID.Trim();
                 output.od_dept = deptList;
                 output.od_selectedDept = "";
                 output.od_deptdiscP = 0.00M;
@@ -436,7 +436,7 @@ namespace ZALROZA.Pages
                 // A customer-specific price, when one exists, always overrides the tier price.
                 if (p.io_price != null)
                 {
-                    output.od_pri = decimal.Parse(p.io_price.ToString());
+                    output.od_pri = p.io_price.Value;
                 }
                 else
                 {

@@ -239,7 +239,7 @@ namespace ZALROZA.Pages
                         cart.i_cartdisplay2 = orddets2[i].od_unit + "  MinPrice: " + orddets2[i].od_minpri.ToString("C") + "  Onhand: " + orddets2[i].od_onhand.ToString();
                         cart.i_item = orddets2[i].od_id.Trim();
                         cart.i_desc1 = orddets2[i].od_desc1.Trim();
-                        cart.i_qty = (decimal)orddets2[i].od_qty;
+                        cart.i_qty = orddets2[i].od_qty;
                         cart.i_unit = "";
                         cart.i_size = orddets2[i].od_size.Trim();
                         cart.i_user = _UserID;
@@ -252,9 +252,9 @@ namespace ZALROZA.Pages
                         cart.i_ispack = orddets2[i].od_ispack;
 
                         // When a matching cart row was merged, this new CART is not inserted.
-                        if (!await CartItemFound(orddets2[i].od_id.Trim(), (decimal)orddets2[i].od_qty, orddets2[i].od_selectedDept))
+                        if (!await CartItemFound(orddets2[i].od_id.Trim(), orddets2[i].od_qty, orddets2[i].od_selectedDept))
                         {
-                            cart.i_cost = (orddets2[i].od_cost != null) ? decimal.Parse(orddets2[i].od_cost.ToString()) : 0;
+                            cart.i_cost = (orddets2[i].od_cost != null) ? orddets2[i].od_cost.Value : 0;
                             cart.i_damt = cart.i_pri * orddets2[i].od_qty;
                             // The department discount is a percent of the line amount. Example:
                             // 200.00 at 5 gives 10.00.

@@ -104,7 +104,7 @@ namespace ZALROZA.Pages
         {
             Label lbl_pric = (Label)sender;
             Grid ParentGrid = (Grid)lbl_pric.Parent;
-            Label lbl_pri = (Label)ParentGrid.FindByName<Label>("txt_pri");
+            Label lbl_pri = ParentGrid.FindByName<Label>("txt_pri");
 
             string result = await DisplayPromptAsync(title: "Price!", message: "Enter price", initialValue: lbl_pri.Text, accept: "OK", cancel: "", maxLength: -1, keyboard: Keyboard.Numeric);
             // An empty entry, a cancel or non-numeric text is rejected, and a value of 0 is
@@ -121,7 +121,7 @@ namespace ZALROZA.Pages
 
             lbl_pric.Text = Convert.ToDecimal(result).ToString("C2");
 
-            Label lbl_damt = (Label)ParentGrid.FindByName<Label>("lbl_damt");
+            Label lbl_damt = ParentGrid.FindByName<Label>("lbl_damt");
 
             lbl_pri.Text = result;
 
@@ -168,7 +168,7 @@ namespace ZALROZA.Pages
                 return;
             }
 
-            Label lbl_damt = (Label)ParentGrid.FindByName<Label>("lbl_damt");
+            Label lbl_damt = ParentGrid.FindByName<Label>("lbl_damt");
 
             lbl_qty.Text = result;
 
@@ -272,7 +272,7 @@ namespace ZALROZA.Pages
 
                     orderDetails.od_cost = ITs.I_COSTC;
                     orderDetails.od_cust = cID.Trim();
-                    orderDetails.od_user = _UserID.ToString().Trim();
+                    orderDetails.od_user = _UserID.Trim();
                     orderDetails.od_dept = dept;
 
                     orderDetails.od_deptdiscP = quickorder.qo_deptdiscP;
@@ -312,7 +312,7 @@ namespace ZALROZA.Pages
                     // price. With two matching rows, only the first returned is used.
                     if (gprice.HasValue)
                     {
-                        orderDetails.od_pri = decimal.Parse(gprice.ToString());
+                        orderDetails.od_pri = gprice.Value;
                     }
                     else
                     {

@@ -150,7 +150,7 @@ namespace ZALROZA.Pages
 
                 // The row's own line is the button's binding context, since one item code can
                 // stand in several rows, one for each department.
-                orddet od_qty_Update = (orddet)((Button)sender).BindingContext;
+                orddet od_qty_Update = (orddet)BtnPlus.BindingContext;
                 od_qty_Update.od_qty = iQty;
                 od_qty_Update.od_timestamp = lbl_timestamp.Text;
 
@@ -184,7 +184,7 @@ namespace ZALROZA.Pages
                 lblQty.Text = iQty.ToString();
                 lblDamt.Text = (_iPri * iQty).ToString("C2");
 
-                orddet od_qty_Update = (orddet)((Button)sender).BindingContext;
+                orddet od_qty_Update = (orddet)BtnMinus.BindingContext;
                 od_qty_Update.od_qty = iQty;
 
                 btn_cart.IsEnabled = true;
@@ -238,7 +238,7 @@ namespace ZALROZA.Pages
                             decimal _cost = 0;
                             if (ordCart[i].od_cost != null)
                             {
-                                _cost = decimal.Parse(ordCart[i].od_cost.ToString());
+                                _cost = ordCart[i].od_cost.Value;
                             }
                             rs4.i_cost = _cost;
 
