@@ -12,8 +12,8 @@ namespace ZALROZA.Pages {
         }
 
         /// <summary>
-        /// Being async void, an exception thrown here, such as for an unsupported platform, reaches
-        /// the constructor that calls it.
+        /// Being async void, an exception thrown here, such as for an unsupported platform, does not
+        /// reach the constructor that calls it.
         /// </summary>
         protected async void ShowImageFile(string itemCode) {
             string directoryPath = "";

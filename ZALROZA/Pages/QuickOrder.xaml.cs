@@ -352,8 +352,8 @@ namespace ZALROZA.Pages
 
             btn_back.IsEnabled = true;
 
-            // Each OrderBy call replaces the one before, so the list ends up sorted by i_num
-            // alone.
+            // Each OrderBy call adds to the ones before, so the list is sorted by department, then
+            // pack flag, then i_num.
             var rs1 = await LocalDb.db.Table<CART>().Where(i => i.i_cust == _CustID).OrderBy(i => i.i_dept).OrderBy(i => i.i_ispack).OrderBy(i => i.i_num).ToListAsync();
             List<CART> rs2 = rs1.ToList<CART>();
 
