@@ -5,13 +5,10 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using JALVANIX.DATE;
 using System.Linq;
-using System.Security.Cryptography.X509Certificates;
 using SQLite;
 using ZALROZA.Models;
 using ZALROZA.ProjectClass;
 using System.Threading.Tasks;
-using Newtonsoft.Json.Linq;
-using static System.Net.WebRequestMethods;
 
 namespace ZALROZA.Pages
 {
